@@ -21,11 +21,6 @@ namespace BootConfigure.Tests
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Setup\State", "ImageState", state);
         }
 
-        public static XNamespace Task = "http://schemas.microsoft.com/windows/2004/02/mit/task";
-
-        public static XDocument RegisteredTask()
-        {
-            return XDocument.Load(TaskFile);
-        }
+        public static readonly XNamespace Task = "http://schemas.microsoft.com/windows/2004/02/mit/task";
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace BootConfigure.Tests
@@ -49,7 +50,7 @@ namespace BootConfigure.Tests
             SetFirstStart("install");
 
             string taskExe = Application.StartupPath + "\\Boot Configure.exe";
-            var task = Machine.RegisteredTask();
+            var task = XDocument.Load(Machine.TaskFile);
             var commands = task.Descendants(Machine.Task + "Exec").Select(e => (string)e.Element(Machine.Task + "Command"));
             Assert.Equal(new[] { taskExe }, commands);
             Assert.Single(task.Descendants(Machine.Task + "LogonTrigger"));
