@@ -341,6 +341,11 @@ namespace BootConfigure_WPF
 
                 _ProcessObject.Start();
 
+                // Drain the redirected streams, or a command that fills a pipe or waits for input never exits.
+                _ProcessObject.StandardInput.Close();
+                _ProcessObject.BeginOutputReadLine();
+                _ProcessObject.BeginErrorReadLine();
+
                 _ProcessObject.WaitForExit();
 
                 _exitCode = _ProcessObject.ExitCode.ToString();
