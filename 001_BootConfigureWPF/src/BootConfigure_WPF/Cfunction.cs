@@ -386,19 +386,19 @@ namespace BootConfigure_WPF
         /// <returns></returns>
         public static String GetMarketingName()
         {
-            string manufacturer = "";
+            string marketingName = "";
             try
             {
                 ManagementObjectSearcher mos = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
                 foreach (ManagementObject mo in mos.Get())
                 {
-                    manufacturer = Convert.ToString(mo["Name"]);
+                    marketingName = Convert.ToString(mo["Name"]);
                     break;
                 }
             }
             catch { }
 
-            return manufacturer;
+            return marketingName;
         }
 
 
