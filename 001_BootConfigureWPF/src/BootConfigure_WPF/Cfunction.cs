@@ -34,81 +34,81 @@ namespace BootConfigure_WPF
 
             if (control is System.Windows.Forms.PictureBox)
             {
-                ((System.Windows.Forms.PictureBox)control).Location = new System.Drawing.Point(Convert.ToInt32(((System.Windows.Forms.PictureBox)control).Location.X * double_magnification_Width), Convert.ToInt32(((System.Windows.Forms.PictureBox)control).Location.Y * double_magnification_Height));
+                control.Location = new System.Drawing.Point(Convert.ToInt32(control.Location.X * double_magnification_Width), Convert.ToInt32(control.Location.Y * double_magnification_Height));
 
-                ((System.Windows.Forms.PictureBox)control).Width = Convert.ToInt32(((System.Windows.Forms.PictureBox)control).Width * double_magnification_Width);
-                ((System.Windows.Forms.PictureBox)control).Height = Convert.ToInt32(((System.Windows.Forms.PictureBox)control).Height * double_magnification_Width);
+                control.Width = Convert.ToInt32(control.Width * double_magnification_Width);
+                control.Height = Convert.ToInt32(control.Height * double_magnification_Width);
             }
             else if (control is System.Windows.Forms.Button)
             {
 
-                ((System.Windows.Forms.Button)control).Location = new System.Drawing.Point(Convert.ToInt32(((System.Windows.Forms.Button)control).Location.X * double_magnification_Width), Convert.ToInt32(((System.Windows.Forms.Button)control).Location.Y * double_magnification_Height));
+                control.Location = new System.Drawing.Point(Convert.ToInt32(control.Location.X * double_magnification_Width), Convert.ToInt32(control.Location.Y * double_magnification_Height));
 
-                ((System.Windows.Forms.Button)control).Width = Convert.ToInt32(((System.Windows.Forms.Button)control).Width * double_magnification_Width);
-                ((System.Windows.Forms.Button)control).Height = Convert.ToInt32(((System.Windows.Forms.Button)control).Height * double_magnification_Width);
+                control.Width = Convert.ToInt32(control.Width * double_magnification_Width);
+                control.Height = Convert.ToInt32(control.Height * double_magnification_Width);
 
                 float fontsize;
-                fontsize = (float)Math.Floor(((System.Windows.Forms.Button)control).Font.Size * double_magnification_Width);
+                fontsize = (float)Math.Floor(control.Font.Size * double_magnification_Width);
                 if (checkDPI_125())
                 {
-                    fontsize = Convert.ToInt32(fontsize) - (float)1.5;
+                    fontsize -= 1.5f;
                 }
-                ((System.Windows.Forms.Button)control).Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                control.Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             }
             else if (control is System.Windows.Forms.Panel)
             {
-                ((System.Windows.Forms.Panel)control).Location = new System.Drawing.Point(Convert.ToInt32(((System.Windows.Forms.Panel)control).Location.X * double_magnification_Width), Convert.ToInt32(((System.Windows.Forms.Panel)control).Location.Y * double_magnification_Height));
+                control.Location = new System.Drawing.Point(Convert.ToInt32(control.Location.X * double_magnification_Width), Convert.ToInt32(control.Location.Y * double_magnification_Height));
 
-                ((System.Windows.Forms.Panel)control).Width = Convert.ToInt32(((System.Windows.Forms.Panel)control).Width * double_magnification_Width);
-                ((System.Windows.Forms.Panel)control).Height = Convert.ToInt32(((System.Windows.Forms.Panel)control).Height * double_magnification_Height);
+                control.Width = Convert.ToInt32(control.Width * double_magnification_Width);
+                control.Height = Convert.ToInt32(control.Height * double_magnification_Height);
 
 
             }
             else if (control is System.Windows.Forms.RadioButton)
             {
-                ((System.Windows.Forms.RadioButton)control).Location = new System.Drawing.Point(Convert.ToInt32(((System.Windows.Forms.RadioButton)control).Location.X * double_magnification_Width), Convert.ToInt32(((System.Windows.Forms.RadioButton)control).Location.Y * double_magnification_Height));
+                control.Location = new System.Drawing.Point(Convert.ToInt32(control.Location.X * double_magnification_Width), Convert.ToInt32(control.Location.Y * double_magnification_Height));
 
-                ((System.Windows.Forms.RadioButton)control).Width = Convert.ToInt32(((System.Windows.Forms.RadioButton)control).Width * double_magnification_Width);
-                ((System.Windows.Forms.RadioButton)control).Height = Convert.ToInt32(((System.Windows.Forms.RadioButton)control).Height * double_magnification_Height);
+                control.Width = Convert.ToInt32(control.Width * double_magnification_Width);
+                control.Height = Convert.ToInt32(control.Height * double_magnification_Height);
 
                 float fontsize;
-                fontsize = Convert.ToInt32(Math.Floor(((System.Windows.Forms.RadioButton)control).Font.Size * double_magnification_Width));
+                fontsize = (float)Math.Floor(control.Font.Size * double_magnification_Width);
                 if (checkDPI_125())
                 {
-                    fontsize = Convert.ToInt32(fontsize) - (float)1.5;
+                    fontsize -= 1.5f;
                 }
-                ((System.Windows.Forms.RadioButton)control).Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                control.Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             }
             else if (control is System.Windows.Forms.CheckBox)
             {
 
-                ((System.Windows.Forms.CheckBox)control).Location = new System.Drawing.Point(Convert.ToInt32(((System.Windows.Forms.CheckBox)control).Location.X * double_magnification_Width), Convert.ToInt32(((System.Windows.Forms.CheckBox)control).Location.Y * double_magnification_Height));
+                control.Location = new System.Drawing.Point(Convert.ToInt32(control.Location.X * double_magnification_Width), Convert.ToInt32(control.Location.Y * double_magnification_Height));
 
-                ((System.Windows.Forms.CheckBox)control).Width = Convert.ToInt32(((System.Windows.Forms.CheckBox)control).Width * double_magnification_Width);
-                ((System.Windows.Forms.CheckBox)control).Height = Convert.ToInt32(((System.Windows.Forms.CheckBox)control).Height * double_magnification_Height);
+                control.Width = Convert.ToInt32(control.Width * double_magnification_Width);
+                control.Height = Convert.ToInt32(control.Height * double_magnification_Height);
 
                 float fontsize;
-                fontsize = (float)Math.Floor(((System.Windows.Forms.CheckBox)control).Font.Size * double_magnification_Width);
+                fontsize = (float)Math.Floor(control.Font.Size * double_magnification_Width);
                 if (checkDPI_125())
                 {
-                    fontsize = Convert.ToInt32(fontsize) - (float)1.5;
+                    fontsize -= 1.5f;
                 }
-                ((System.Windows.Forms.CheckBox)control).Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                control.Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             }
             else if (control is System.Windows.Forms.Label)
             {
-                ((System.Windows.Forms.Label)control).Location = new System.Drawing.Point(Convert.ToInt32(((System.Windows.Forms.Label)control).Location.X * double_magnification_Width), Convert.ToInt32(((System.Windows.Forms.Label)control).Location.Y * double_magnification_Height));
+                control.Location = new System.Drawing.Point(Convert.ToInt32(control.Location.X * double_magnification_Width), Convert.ToInt32(control.Location.Y * double_magnification_Height));
 
-                ((System.Windows.Forms.Label)control).Width = Convert.ToInt32(((System.Windows.Forms.Label)control).Width * double_magnification_Width);
-                ((System.Windows.Forms.Label)control).Height = Convert.ToInt32(((System.Windows.Forms.Label)control).Height * double_magnification_Height);
+                control.Width = Convert.ToInt32(control.Width * double_magnification_Width);
+                control.Height = Convert.ToInt32(control.Height * double_magnification_Height);
 
                 float fontsize;
-                fontsize = (float)Math.Floor(((System.Windows.Forms.Label)control).Font.Size * double_magnification_Width);
+                fontsize = (float)Math.Floor(control.Font.Size * double_magnification_Width);
                 if (checkDPI_125())
                 {
-                    fontsize = Convert.ToInt32(fontsize) - (float)1.5;
+                    fontsize -= 1.5f;
                 }
-                ((System.Windows.Forms.Label)control).Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                control.Font = new System.Drawing.Font("Segoe UI Symbol", fontsize, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             }
         }
 
@@ -129,9 +129,9 @@ namespace BootConfigure_WPF
         public static int getDPIRegistry()
         {
             int result = 0;
-            if (Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\\Desktop", "LogPixels", null) != null)
+            if (Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "LogPixels", null) != null)
             {
-                result = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\\Desktop", "LogPixels", null).ToString());
+                result = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "LogPixels", null).ToString());
             }
             else
             {
