@@ -59,7 +59,7 @@ namespace BootConfigure_WPF
         {
             Button btn = (Button)sender;
 
-            returnValue = btn.Name == "btn_now" ? true : false;
+            returnValue = btn.Name == "btn_now";
 
             this.Close();
         }

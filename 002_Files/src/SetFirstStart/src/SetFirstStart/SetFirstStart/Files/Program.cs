@@ -40,7 +40,7 @@ namespace SetFirstStart
                                     XmlDocument toDo = new XmlDocument();
                                     string todoXML = SetFirstStart.Properties.Resources.PELRAVEL_Boot_Configure;
                                     toDo.InnerXml = todoXML;
-                                    td.XmlText = toDo.InnerXml.ToString();
+                                    td.XmlText = toDo.InnerXml;
                                     td.Actions.RemoveAt(0); // Removes the default blank action, the first action
                                     td.Actions.Add(new ExecAction(taskExe, null, null)); // Adds an action to execute the program.  Replaces removed action done by previous XML
                                     ts.RootFolder.RegisterTaskDefinition("PELRAVEL_Boot Configure", td);
